@@ -1,0 +1,48 @@
+using System;
+using System.ServiceModel;
+using Com.Hp.Evraria.Briberix.Pu.Nfib.Interfaces;
+
+namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Services
+{
+    public class FibonacciServiceClient : IDisposable 
+    {
+        CustomChannelFactory<IFiboService> factory;
+        public FibonacciServiceClient(string configurationPath, string name, string addressName) 
+        {
+            factory = new CustomChannelFactory<IFiboService>(configurationPath, name, addressName);
+        }
+
+        public FibonacciServiceClient(string configurationPath, string name) : this(configurationPath, name, String.Empty)
+        {}
+
+        ~FibonacciServiceClient() 
+        {
+            Dispose(false);
+        }
+
+        /// <summary>
+        /// Fails after Dispose, because the factory is then null.
+        /// </summary>
+        public IFiboService CreateChannel() 
+        {
+            return factory.CreateChannel();
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        private void Dispose(bool disposing)
+        {
+            // Close only on explicit Dispose, since the finalizer must not touch another managed
+            // object. Nulling the factory makes repeat Dispose calls do nothing.
+            if (disposing && factory != null)
+            {
+                factory.Close();
+                factory = null;
+            }
+        }
+    }
+}
