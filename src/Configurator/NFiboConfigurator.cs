@@ -1183,7 +1183,7 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Configurator
                     this.FilePath = Path.GetFullPath(Path.Combine(this.FilePath, configType == FiboHelperConfigurationType.LEDM ? this.ledmFileName : this.xdmFileName));
 
                     // Check if Json Config configuration is able to deserialize the object.  
-                    this.IsJsonLoaded = this.OpenJsonFile(this.JsonConfigurationSettings.GetType(), this.FilePath);
+                    this.IsJsonLoaded = this.OpenJsonFile(typeof(FibConfiguration), this.FilePath);
                     if (this.IsJsonLoaded)
                     {
                         result = HPFiboError.Success;
@@ -1237,7 +1237,8 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Configurator
                 result = HPFiboError.Unknown;
                 // The cache path is rebuilt from the serial number, so an empty SerialNumber gives
                 // an empty path and the cache read fails, falling through to the local file step.
-                this.FilePath = ConfigurationCipFilesPath(name, typeof(FibConfiguration), this.SerialNumber);
+                // It is read from the folder that ExecuteRequestConfigurationFile writes it to.
+                this.FilePath = ConfigurationCipFilesPath("HP DesignJet Utility", typeof(FibConfiguration), this.SerialNumber);
 
                 // Check if Json Config Cache configuration is able to deserialize the object.                    
                 this.IsJsonLoaded = this.OpenJsonFile(typeof(FibConfiguration), this.FilePath);
