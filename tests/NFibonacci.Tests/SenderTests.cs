@@ -1,0 +1,66 @@
+namespace NFibonacci.Tests
+{
+    using System;
+    using System.IO;
+    using System.Linq;
+    using Com.Hp.Evraria.Briberix.Pu.Nfib.Configurator;
+    using Com.Hp.Evraria.Briberix.Pu.Nfib.Interfaces;
+    using Com.Hp.Evraria.Briberix.Pu.Nfib.Sender;
+    using Xunit;
+
+    /// <summary>
+    /// J6: plain HTTP send with the request configured in ncipcfg.xml.
+    /// </summary>
+    public class SenderTests
+    {
+        [Fact]
+        public void SendPostsThePacketWithTheConfiguredRequest()
+        {
+            using (Sandbox box = new Sandbox())
+            using (FiboServer.FiboServer server = box.StartServer())
+            {
+                Settings("Accept", "text/xml");
+                NFiboSender sender = new NFiboSender(Sandbox.App);
+
+                Assert.True(sender.Send(NFiboSender.MakeFiboPacket("<usage/>"), new Uri(Sandbox.ServerAddress + "plain")));
+
+                var upload = box.Uploads().Single();
+                Assert.Equal("XML_String=<usage/>", upload.Key);
+                Assert.Equal("POST /plain HTTP/1.0", upload.Value[0]);
+                foreach (string header in new[] { "Accept: text/xml", "Content-Type: application/x-www-form-urlencoded", "Accept-Language: en-us", "OS_type: windows", "business_type: none", "PrinterUtilityUUID: " + box.Uuid })
+                {
+                    Assert.Contains(header, upload.Value);
+                }
+            }
+        }
+
+        [Fact]
+        public void InactiveSenderWritesThePacketLocallyAndEmptyTextIsRefused()
+        {
+            using (Sandbox box = new Sandbox())
+            using (FiboServer.FiboServer server = box.StartServer())
+            {
+                Settings("Active", "0");
+                NFiboSender sender = new NFiboSender(Sandbox.App);
+                string[] before = Directory.GetFiles(Environment.CurrentDirectory, "*.xml");
+
+                Assert.False(sender.Send(NFiboSender.MakeFiboPacket("<usage/>"), new Uri(Sandbox.ServerAddress + "plain")));
+
+                string written = Directory.GetFiles(Environment.CurrentDirectory, "*.xml").Except(before).Single();
+                string content = File.ReadAllText(written);
+                File.Delete(written);
+                Assert.Equal("XML_String=<usage/>", content);
+                Assert.Empty(box.Uploads());
+                Assert.Throws<ArgumentNullException>(() => NFiboSender.MakeFiboPacket(string.Empty));
+            }
+        }
+
+        private static void Settings(string item, string value)
+        {
+            new NFiboSenderConfigurator().LoadConfiguration(Sandbox.App, FiboFormatFile.Xml, FiboHelperConfigurationType.XDM);
+            NFiboSenderConfigurator settings = new NFiboSenderConfigurator();
+            settings.LoadConfiguration(Sandbox.App, FiboFormatFile.Xml, FiboHelperConfigurationType.XDM);
+            settings.SetStringConfigValue(item, value);
+        }
+    }
+}
