@@ -6,9 +6,9 @@ namespace FiboServer
     using System.IO;
     using System.Net;
     using System.Runtime.Serialization.Json;
-    using System.Security.Cryptography;
     using System.Threading;
     using Com.Hp.Evraria.Briberix.Pu.Nfib.Data;
+    using Com.Hp.Evraria.Briberix.Pu.Nfib.Utils;
 
     /// <summary>
     /// Serves the collection server's part of IFiboService over HttpListener.
@@ -102,11 +102,7 @@ namespace FiboServer
                 body = buffer.ToArray();
             }
 
-            string bodyMd5;
-            using (MD5 md5 = MD5.Create())
-            {
-                bodyMd5 = BitConverter.ToString(md5.ComputeHash(body)).Replace("-", string.Empty).ToLowerInvariant();
-            }
+            string bodyMd5 = NFiboSecureAlgorithms.ConvertBytesArrayToMD5Hash(body);
 
             string contentMd5 = request.Headers["Content-MD5"];
             if (contentMd5 != null && !string.Equals(contentMd5, bodyMd5, StringComparison.OrdinalIgnoreCase))

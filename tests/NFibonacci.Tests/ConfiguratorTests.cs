@@ -4,8 +4,6 @@ namespace NFibonacci.Tests
     using System.Net;
     using System.Xml.Linq;
     using Com.Hp.Evraria.Briberix.Pu.Nfib.Business;
-    using Com.Hp.Evraria.Briberix.Pu.Nfib.Configurator;
-    using Com.Hp.Evraria.Briberix.Pu.Nfib.Interfaces;
     using Com.Hp.Evraria.Briberix.Pu.Nfib.PrinterUtilityUUID;
     using Com.Hp.Evraria.Briberix.Pu.Nfib.Scheduler;
     using Com.Hp.Evraria.Briberix.Pu.Nfib.Sender;
@@ -21,7 +19,7 @@ namespace NFibonacci.Tests
         {
             using (Sandbox box = new Sandbox())
             {
-                NFiboSchedulerConfigurator first = Load(new NFiboSchedulerConfigurator());
+                NFiboSchedulerConfigurator first = Sandbox.Load(new NFiboSchedulerConfigurator());
                 Assert.False(first.IsXmlLoaded);
                 Assert.Equal(60000, first.GetNumericConfigValue("Looping"));
                 Assert.Matches("^[0-9a-f]{8}-([0-9a-f]{4}-){3}[0-9a-f]{12}$", box.Uuid);
@@ -30,18 +28,18 @@ namespace NFibonacci.Tests
                 first.SetStringConfigValue("Looping", "5");
                 Assert.Equal(5, first.GetNumericConfigValue("Looping"));
 
-                NFiboSchedulerConfigurator scheduler = Load(new NFiboSchedulerConfigurator());
+                NFiboSchedulerConfigurator scheduler = Sandbox.Load(new NFiboSchedulerConfigurator());
                 Assert.True(scheduler.IsXmlLoaded);
                 Assert.Equal(900000, scheduler.GetNumericConfigValue("Looping"));
                 Assert.Equal(60, scheduler.GetNumericConfigCollectionProperty("Lapses", "lapse", "Error"));
                 Assert.True(scheduler.GetBooleanConfigCollectionProperty("Caducities", "caducity", "Error"));
                 Assert.False(scheduler.GetBooleanConfigCollectionProperty("Caducities", "caducity", "Main"));
 
-                Assert.Equal(box.Uuid, Load(new NFiboUUIDConfigurator()).GetStringConfigValue("PrinterUtilityUUID"));
-                Assert.Equal("none", Load(new NFiboBusinessConfigurator()).GetStringConfigValue("business_region"));
+                Assert.Equal(box.Uuid, Sandbox.Load(new NFiboUUIDConfigurator()).GetStringConfigValue("PrinterUtilityUUID"));
+                Assert.Equal("none", Sandbox.Load(new NFiboBusinessConfigurator()).GetStringConfigValue("business_region"));
 
-                Load(new NFiboSenderConfigurator()).SetStringConfigValue("Method", "PUT");
-                NFiboSenderConfigurator sender = Load(new NFiboSenderConfigurator());
+                Sandbox.Load(new NFiboSenderConfigurator()).SetStringConfigValue("Method", "PUT");
+                NFiboSenderConfigurator sender = Sandbox.Load(new NFiboSenderConfigurator());
                 Assert.Equal("PUT", sender.GetStringConfigValue("Method"));
                 Assert.True(sender.GetBooleanConfigValue("Active"));
                 Assert.Equal(HttpVersion.Version10, sender.GetVersionConfigValue("ProtocolVersion"));
@@ -65,21 +63,15 @@ namespace NFibonacci.Tests
                     new XElement("Sender", new XElement("version", 1), new XElement("Method", "GET")),
                     new XElement("Scheduler", new XElement("version", 1), new XElement("Looping", 5))).Save(file);
 
-                NFiboSchedulerConfigurator scheduler = Load(new NFiboSchedulerConfigurator());
+                NFiboSchedulerConfigurator scheduler = Sandbox.Load(new NFiboSchedulerConfigurator());
 
                 Assert.True(scheduler.IsXmlLoaded);
                 Assert.Equal(900000, scheduler.GetNumericConfigValue("Looping"));
                 Assert.Equal("2.1.0.0", XElement.Load(file).Element("Version").Attribute("value").Value);
                 Assert.NotEqual("old", box.Uuid);
-                Assert.Equal("POST", Load(new NFiboSenderConfigurator()).GetStringConfigValue("Method"));
-                Assert.Equal("large", Load(new NFiboBusinessConfigurator()).GetStringConfigValue("business_size"));
+                Assert.Equal("POST", Sandbox.Load(new NFiboSenderConfigurator()).GetStringConfigValue("Method"));
+                Assert.Equal("large", Sandbox.Load(new NFiboBusinessConfigurator()).GetStringConfigValue("business_size"));
             }
-        }
-
-        private static T Load<T>(T configurator) where T : NFiboConfigurator
-        {
-            configurator.LoadConfiguration(Sandbox.App, FiboFormatFile.Xml, FiboHelperConfigurationType.XDM);
-            return configurator;
         }
     }
 }

@@ -8,6 +8,7 @@ namespace NFibonacci.Tests
     using System.Linq;
     using System.Threading;
     using System.Xml.Linq;
+    using Com.Hp.Evraria.Briberix.Pu.Nfib.Configurator;
     using Com.Hp.Evraria.Briberix.Pu.Nfib.Interfaces;
     using Com.Hp.Evraria.Briberix.Pu.Nfib.Utils;
     using Xunit;
@@ -48,6 +49,21 @@ namespace NFibonacci.Tests
         public string Uuid
         {
             get { return XElement.Load(Path.Combine(this.AppFolder, "ncipcfg.xml")).Element("UUID").Element("PrinterUtilityUUID").Value; }
+        }
+
+        public static T Load<T>(T configurator) where T : NFiboConfigurator
+        {
+            configurator.LoadConfiguration(App, FiboFormatFile.Xml, FiboHelperConfigurationType.XDM);
+            return configurator;
+        }
+
+        /// <summary>
+        /// Writes one value into ncipcfg.xml, creating the file first.
+        /// </summary>
+        public static void SetSetting<T>(string item, string value) where T : NFiboConfigurator, new()
+        {
+            Load(new T());
+            Load(new T()).SetStringConfigValue(item, value);
         }
 
         public static void WaitFor(Func<bool> condition)

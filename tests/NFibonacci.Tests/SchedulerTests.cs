@@ -4,8 +4,6 @@ namespace NFibonacci.Tests
     using System.IO;
     using System.Linq;
     using System.Threading;
-    using Com.Hp.Evraria.Briberix.Pu.Nfib.Configurator;
-    using Com.Hp.Evraria.Briberix.Pu.Nfib.Interfaces;
     using Com.Hp.Evraria.Briberix.Pu.Nfib.Scheduler;
     using Xunit;
 
@@ -20,10 +18,7 @@ namespace NFibonacci.Tests
             using (Sandbox box = new Sandbox())
             {
                 box.DebugMode();
-                new NFiboSchedulerConfigurator().LoadConfiguration(Sandbox.App, FiboFormatFile.Xml, FiboHelperConfigurationType.XDM);
-                NFiboSchedulerConfigurator settings = new NFiboSchedulerConfigurator();
-                settings.LoadConfiguration(Sandbox.App, FiboFormatFile.Xml, FiboHelperConfigurationType.XDM);
-                settings.SetStringConfigValue("Looping", "200");
+                Sandbox.SetSetting<NFiboSchedulerConfigurator>("Looping", "200");
                 TestDevice device = new TestDevice("SN1");
                 string kept = Path.Combine(box.AppFolder, "cipSN1.xml");
 

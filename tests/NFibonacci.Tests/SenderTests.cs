@@ -3,8 +3,6 @@ namespace NFibonacci.Tests
     using System;
     using System.IO;
     using System.Linq;
-    using Com.Hp.Evraria.Briberix.Pu.Nfib.Configurator;
-    using Com.Hp.Evraria.Briberix.Pu.Nfib.Interfaces;
     using Com.Hp.Evraria.Briberix.Pu.Nfib.Sender;
     using Xunit;
 
@@ -19,7 +17,7 @@ namespace NFibonacci.Tests
             using (Sandbox box = new Sandbox())
             using (FiboServer.FiboServer server = box.StartServer())
             {
-                Settings("Accept", "text/xml");
+                Sandbox.SetSetting<NFiboSenderConfigurator>("Accept", "text/xml");
                 NFiboSender sender = new NFiboSender(Sandbox.App);
 
                 Assert.True(sender.Send(NFiboSender.MakeFiboPacket("<usage/>"), new Uri(Sandbox.ServerAddress + "plain")));
@@ -40,7 +38,7 @@ namespace NFibonacci.Tests
             using (Sandbox box = new Sandbox())
             using (FiboServer.FiboServer server = box.StartServer())
             {
-                Settings("Active", "0");
+                Sandbox.SetSetting<NFiboSenderConfigurator>("Active", "0");
                 NFiboSender sender = new NFiboSender(Sandbox.App);
                 string[] before = Directory.GetFiles(Environment.CurrentDirectory, "*.xml");
 
@@ -53,14 +51,6 @@ namespace NFibonacci.Tests
                 Assert.Empty(box.Uploads());
                 Assert.Throws<ArgumentNullException>(() => NFiboSender.MakeFiboPacket(string.Empty));
             }
-        }
-
-        private static void Settings(string item, string value)
-        {
-            new NFiboSenderConfigurator().LoadConfiguration(Sandbox.App, FiboFormatFile.Xml, FiboHelperConfigurationType.XDM);
-            NFiboSenderConfigurator settings = new NFiboSenderConfigurator();
-            settings.LoadConfiguration(Sandbox.App, FiboFormatFile.Xml, FiboHelperConfigurationType.XDM);
-            settings.SetStringConfigValue(item, value);
         }
     }
 }
