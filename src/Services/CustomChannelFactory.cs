@@ -1,3 +1,5 @@
+// Under Mono, RawStreamWebHttpBehavior below sends a Stream body raw, as .NET Framework does: Mono's own
+// web client formatter would serialize it, and the server's Content-MD5 check would refuse the upload.
 namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Services
 {
     using System;
