@@ -141,9 +141,10 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Utils
         private static IList<string> ValidateHttpDestinations(IList<string> urls)
         {
             IList<string> rst = new List<string>();
-            // The host must be a subdomain of one of the two listed domains and be followed by a
-            // path; the bare domain without a subdomain does not match.
-            string strPattern = "^http(s)?\\:\\/\\/[^\\/]+\\.(vendor\\.example|partner\\.example)\\/.*$";
+            // The host, made of host name characters only, must be a subdomain of one of the two
+            // listed domains and be followed by a path; the bare domain without a subdomain does
+            // not match.
+            string strPattern = "^http(s)?\\:\\/\\/[a-zA-Z0-9\\-\\.]+\\.(vendor\\.example|partner\\.example)\\/.*$";
             foreach (String item in urls)
             {
                 Match patternMatch = Regex.Match(item, strPattern);

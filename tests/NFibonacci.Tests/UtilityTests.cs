@@ -91,7 +91,7 @@ namespace NFibonacci.Tests
         {
             using (Sandbox box = new Sandbox())
             {
-                string[] destinations = { "https://upload.vendor.example/upl", "http://a.partner.example/x", "https://vendor.example/upl", "https://evil.example/b.vendor.example/", "http://localhost:8731/upload" };
+                string[] destinations = { "https://upload.vendor.example/upl", "http://a.partner.example/x", "https://vendor.example/upl", "https://evil.example/b.vendor.example/", "https://evil.example?.vendor.example/", "https://evil.example#.vendor.example/", "http://localhost:8731/upload" };
                 Assert.Equal(destinations.Take(2), NFiboValidator.ValidateUrls(HPUrlValidator.HttpDestinations, destinations));
                 box.DebugMode();
                 Assert.Equal(destinations, NFiboValidator.ValidateUrls(HPUrlValidator.HttpDestinations, destinations));
