@@ -526,7 +526,7 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Configurator
             }
             else
             {
-                throw new ArgumentNullException(item != null ? "item" : "value");
+                throw new ArgumentNullException(item == null ? "item" : "value");
             }
         }
 
@@ -681,6 +681,8 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Configurator
             FibonacciServiceClient configurationService = null;
             IFiboService configurationClientChannel = null;
             Type objectType = null;
+            FibConfiguration configuration = null;
+            FibWhitelist whitelist = null;
 
             // The prefix only labels log lines, so the whitelist and configuration requests can be
             // told apart.
@@ -703,16 +705,15 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Configurator
                     if (configRequest == ConfigRequest.Configuration)
                     {
                         logger.Info(version + "Product Number: [" + this.ProductNumber + "] FWVersion: [" + this.FWVersion + "] Serial Number: [" + this.SerialNumber + "]");
-                        // The settings are replaced before the status is checked. On a non-200
-                        // status the object from the response stays in place, and only the cache
-                        // write is skipped.
-                        this.JsonConfigurationSettings = configurationClientChannel.GetConfigurationProfile(FiboConfigurationFileVersion, this.ProductNumber, this.FWVersion, this.SerialNumber);
-                        objectType = this.JsonConfigurationSettings.GetType();
+                        // The answer replaces the settings only on a 200 status below; an empty
+                        // answer (null) throws here and counts as a failed request.
+                        configuration = configurationClientChannel.GetConfigurationProfile(FiboConfigurationFileVersion, this.ProductNumber, this.FWVersion, this.SerialNumber);
+                        objectType = configuration.GetType();
                     }
                     else
                     {
-                        this.WhitelistSettings = configurationClientChannel.GetWhitelist(FiboConfigurationFileVersion);
-                        objectType = this.WhitelistSettings.GetType();
+                        whitelist = configurationClientChannel.GetWhitelist(FiboConfigurationFileVersion);
+                        objectType = whitelist.GetType();
                     }
 
                     // IncomingResponse is read after the call returns; the status of that reply
@@ -727,15 +728,19 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Configurator
                             {
                                 // Whitelists are cached under a fixed application name, without a
                                 // serial number.
+                                this.WhitelistSettings = whitelist;
                                 this.WriteConfiguration("HP DesignJet Utility", objectType, string.Empty, FiboFormatFile.Json);
                             }
 
                             if (objectType == typeof(FibConfiguration))
                             {
-                                // An empty SerialNumber gives an empty FilePath in
-                                // WriteConfiguration, and opening the stream then throws
-                                // ArgumentException, which is mapped below to InvalidOperation.
-                                this.WriteConfiguration("HP DesignJet Utility", objectType, this.SerialNumber, FiboFormatFile.Json);
+                                // The cache file is named after the serial number, so without one
+                                // the profile is used but not cached.
+                                this.JsonConfigurationSettings = configuration;
+                                if (!string.IsNullOrEmpty(this.SerialNumber))
+                                {
+                                    this.WriteConfiguration("HP DesignJet Utility", objectType, this.SerialNumber, FiboFormatFile.Json);
+                                }
                             }
 
                             logger.Info(version + "Success reading from the server.");

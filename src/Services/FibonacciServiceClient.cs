@@ -40,7 +40,21 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Services
             // object. Nulling the factory makes repeat Dispose calls do nothing.
             if (disposing && factory != null)
             {
-                factory.Close();
+                // After a timeout or a communication error the factory or its channel is faulted:
+                // closing it throws, so it is aborted instead.
+                try
+                {
+                    factory.Close();
+                }
+                catch (CommunicationException)
+                {
+                    factory.Abort();
+                }
+                catch (TimeoutException)
+                {
+                    factory.Abort();
+                }
+
                 factory = null;
             }
         }

@@ -92,6 +92,14 @@ namespace NFibonacci.Tests
                 Assert.Equal(list, new NFiboConfiguratorInfoItemFile("PN1", "SN1", "FW1").LoadJsonWhitelist());
                 File.Delete(Path.Combine(box.SharedFolder, "cipFiles", "server_whitelist.json"));
                 Assert.Equal(new FibWhitelistDefault().DataWhitelist, new NFiboConfiguratorInfoItemFile("PN1", "SN1", "FW1").LoadJsonWhitelist());
+
+                // An empty answer is a failed request: the built-in list again, and no cache.
+                using (FiboServer.FiboServer server = box.StartServer())
+                {
+                    File.WriteAllText(Path.Combine(box.ServerData, "whitelist.json"), string.Empty);
+                    Assert.Equal(new FibWhitelistDefault().DataWhitelist, new NFiboConfiguratorInfoItemFile("PN1", "SN1", "FW1").LoadJsonWhitelist());
+                    Assert.False(File.Exists(Path.Combine(box.SharedFolder, "cipFiles", "server_whitelist.json")));
+                }
             }
         }
 
