@@ -1,6 +1,14 @@
 namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Configurator
 {
+    using System.Collections.Generic;
+    using System.Collections.Generic;
+    using System.Collections.Generic;
+    using System.Collections.Generic;
     using System.Collections.ObjectModel;
+    using System.Linq;
+    using System.Linq;
+    using System.Linq;
+    using System.Linq;
     using System.Xml.Serialization;
 
     /// <summary>
@@ -106,13 +114,10 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Configurator
         /// <summary>
         /// Gets the Lapses of time before launch a send again of a packet that cannot be sent.
         /// </summary>
-        [XmlArrayItem("lapse", typeof(FiboAttributeConfig))]
-        [XmlArray("Lapses")]
+        [XmlIgnore]
         public Collection<FiboAttributeConfig> Lapses
         {
-            // Getter-only collection: XmlSerializer adds loaded items to the default list instead
-            // of replacing it, so a file with its own entries can end up holding the defaults as
-            // well.
+            // The file's entries come in through LapsesItems.
             get
             {
                 return this.lapses;
@@ -120,10 +125,28 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Configurator
         }
 
         /// <summary>
+        /// Gets or sets the lapses as the XML file holds them. XmlSerializer sets an array
+        /// as a whole, so the file's entries replace the defaults instead of being added to them.
+        /// </summary>
+        [XmlArrayItem("lapse", typeof(FiboAttributeConfig))]
+        [XmlArray("Lapses")]
+        public FiboAttributeConfig[] LapsesItems
+        {
+            get
+            {
+                return this.lapses.ToArray();
+            }
+
+            set
+            {
+                this.lapses = new Collection<FiboAttributeConfig>(new List<FiboAttributeConfig>(value));
+            }
+        }
+
+        /// <summary>
         /// Gets the different types of caducities in Fibonacci.
         /// </summary>
-        [XmlArrayItem("caducity", typeof(FiboAttributeConfig))]
-        [XmlArray("Caducities")]
+        [XmlIgnore]
         public Collection<FiboAttributeConfig> CaducityList
         {
             // The Main/Error names are shared with Lapses and Retries, so entries across the three
@@ -135,10 +158,28 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Configurator
         }
 
         /// <summary>
+        /// Gets or sets the caducities as the XML file holds them. XmlSerializer sets an array
+        /// as a whole, so the file's entries replace the defaults instead of being added to them.
+        /// </summary>
+        [XmlArrayItem("caducity", typeof(FiboAttributeConfig))]
+        [XmlArray("Caducities")]
+        public FiboAttributeConfig[] CaducityListItems
+        {
+            get
+            {
+                return this.caducities.ToArray();
+            }
+
+            set
+            {
+                this.caducities = new Collection<FiboAttributeConfig>(new List<FiboAttributeConfig>(value));
+            }
+        }
+
+        /// <summary>
         /// Gets retry lapses in Fibonacci.
         /// </summary>
-        [XmlArrayItem("retry", typeof(FiboAttributeConfig))]
-        [XmlArray("Retries")]
+        [XmlIgnore]
         public Collection<FiboAttributeConfig> Retries
         {
             // Main is "-1" and Error is "24"; values are strings and are read by name, not
@@ -150,16 +191,53 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Configurator
         }
 
         /// <summary>
+        /// Gets or sets the retry lapses as the XML file holds them. XmlSerializer sets an array
+        /// as a whole, so the file's entries replace the defaults instead of being added to them.
+        /// </summary>
+        [XmlArrayItem("retry", typeof(FiboAttributeConfig))]
+        [XmlArray("Retries")]
+        public FiboAttributeConfig[] RetriesItems
+        {
+            get
+            {
+                return this.retries.ToArray();
+            }
+
+            set
+            {
+                this.retries = new Collection<FiboAttributeConfig>(new List<FiboAttributeConfig>(value));
+            }
+        }
+
+        /// <summary>
         /// Gets the list of urls that are used in the old type of communication in Fibonacci.
         /// </summary>
-        [XmlArray("URLSequence")]
-        [XmlArrayItem("url", typeof(FiboAttributeConfig))]
+        [XmlIgnore]
         public Collection<FiboAttributeConfig> URLSequence
         {
             // Names "1" and "2" give the order in which the URLs are tried.
             get
             {
                 return this.urls;
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets the URLs as the XML file holds them. XmlSerializer sets an array
+        /// as a whole, so the file's entries replace the defaults instead of being added to them.
+        /// </summary>
+        [XmlArray("URLSequence")]
+        [XmlArrayItem("url", typeof(FiboAttributeConfig))]
+        public FiboAttributeConfig[] URLSequenceItems
+        {
+            get
+            {
+                return this.urls.ToArray();
+            }
+
+            set
+            {
+                this.urls = new Collection<FiboAttributeConfig>(new List<FiboAttributeConfig>(value));
             }
         }
 

@@ -1,6 +1,8 @@
 namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Configurator
 {
+    using System.Collections.Generic;
     using System.Collections.ObjectModel;
+    using System.Linq;
     using System.Xml.Serialization;
 
     /// <summary>
@@ -243,15 +245,32 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Configurator
         /// <summary>
         /// Gets a collection of common headers.
         /// </summary>
-        [XmlArrayItem("header", typeof(FiboAttributeConfig))]
-        [XmlArray("Headers")]
+        [XmlIgnore]
         public Collection<FiboAttributeConfig> Headers
         {
-            // Getter-only, so loading XML appends to the default headers; names repeated in the
-            // file show up twice.
+            // The file's entries come in through HeadersItems.
             get
             {
                 return this.headers;
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets the common headers as the XML file holds them. XmlSerializer sets an array
+        /// as a whole, so the file's entries replace the defaults instead of being added to them.
+        /// </summary>
+        [XmlArrayItem("header", typeof(FiboAttributeConfig))]
+        [XmlArray("Headers")]
+        public FiboAttributeConfig[] HeadersItems
+        {
+            get
+            {
+                return this.headers.ToArray();
+            }
+
+            set
+            {
+                this.headers = new Collection<FiboAttributeConfig>(new List<FiboAttributeConfig>(value));
             }
         }
 

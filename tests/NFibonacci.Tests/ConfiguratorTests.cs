@@ -1,6 +1,7 @@
 namespace NFibonacci.Tests
 {
     using System.IO;
+    using System.Linq;
     using System.Net;
     using System.Xml.Linq;
     using Com.Hp.Evraria.Briberix.Pu.Nfib.Business;
@@ -71,6 +72,16 @@ namespace NFibonacci.Tests
                 Assert.NotEqual("old", box.Uuid);
                 Assert.Equal("POST", Sandbox.Load(new NFiboSenderConfigurator()).GetStringConfigValue("Method"));
                 Assert.Equal("large", Sandbox.Load(new NFiboBusinessConfigurator()).GetStringConfigValue("business_size"));
+
+                // Current sections of an older file keep their own lists, in place of the defaults.
+                new XElement(
+                    "NCipCfg",
+                    new XElement("Version", new XAttribute("value", "2.0.0.0")),
+                    new XElement("Sender", new XElement("version", 2), new XElement("Headers", new XElement("header", new XAttribute("name", "OS_type"), new XAttribute("value", "linux")))),
+                    new XElement("Scheduler", new XElement("version", 2), new XElement("Looping", 5), new XElement("Lapses", new XElement("lapse", new XAttribute("name", "Main"), new XAttribute("value", "7"))))).Save(file);
+
+                Assert.Equal(7, Sandbox.Load(new NFiboSchedulerConfigurator()).GetNumericConfigCollectionProperty("Lapses", "lapse", "Main"));
+                Assert.Equal("linux", Sandbox.Load(new NFiboSenderConfigurator()).GetConfigCollection("Headers", "header").Single().Value);
             }
         }
     }
