@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Threading;
 using System.Timers;
@@ -237,17 +238,22 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Scheduler
         {
             if (device != null)
             {
-                // A device with an already registered identifier replaces the earlier entry
-                // instead of throwing.
-                this.devicesRegistered[device.Identifier] = device;
+                // A tick runs under dispatchSync, so holding it keeps the devices, the task list
+                // and BaseTime from changing while a tick reads them.
+                lock (dispatchSync)
+                {
+                    // A device with an already registered identifier replaces the earlier entry
+                    // instead of throwing.
+                    this.devicesRegistered[device.Identifier] = device;
 
-                Collection<string> newDevice = new Collection<string>();
-                newDevice.Add(device.Identifier);
+                    Collection<string> newDevice = new Collection<string>();
+                    newDevice.Add(device.Identifier);
 
-                lock(addSync)
-                { 
-                    // addSync serialises task creation with the tick's snapshot of the task list.
-                    this.ConfigureTaskManager(newDevice, currentBaseTime);
+                    lock(addSync)
+                    { 
+                        // addSync serialises task creation with the tick's snapshot of the task list.
+                        this.ConfigureTaskManager(newDevice, currentBaseTime);
+                    }
                 }
             }
             else
@@ -265,6 +271,7 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Scheduler
         {
             if (device != null)
             {
+                lock (dispatchSync)
                 lock (addSync)
                 {
                     // Only the device entry is removed, and its tasks stay in the task manager.
@@ -503,7 +510,9 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Scheduler
             // System.Timers.Timer throws ArgumentException for an interval that is not greater
             // than zero.
             this.timer.Interval = lapse;
-            this.timer.Elapsed += new ElapsedEventHandler(eventHandler.Invoke);
+            // Removed first, so a start after a stop does not subscribe the handler twice.
+            this.timer.Elapsed -= eventHandler;
+            this.timer.Elapsed += eventHandler;
             this.timer.Start();
         }
 
@@ -532,9 +541,9 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Scheduler
                     this.TaskManager.CleanUpTaskList();
 
                     Collection<NFiboTask> readOnlyTaskList;
-                    // Snapshot the task list under addSync so that Register can add tasks while
-                    // this tick dispatches. Tasks added during this tick, such as error tasks from
-                    // ManageMainTask, are not dispatched until a later tick.
+                    // Snapshot the task list, so that tasks added during this tick, such as error
+                    // tasks from ManageMainTask, are not dispatched until a later tick. Register
+                    // waits for the tick to end.
                     lock (addSync)
                     {
                         readOnlyTaskList = new Collection<NFiboTask>();
@@ -595,9 +604,13 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Scheduler
             if (task != null)
             {
                 bool success = false;
-                // The task's device must still be registered. Unregister leaves its tasks in
-                // place, and this indexer throws KeyNotFoundException for a missing identifier.
-                IFiboDevice device = this.devicesRegistered[task.Device];
+                // Unregister leaves a device's tasks in place, and tasks loaded from disk may
+                // belong to a device not registered yet: such a task waits for its device.
+                IFiboDevice device;
+                if (!this.devicesRegistered.TryGetValue(task.Device, out device))
+                {
+                    return;
+                }
 
                 // Only WebException and ArgumentNullException count as a failed send here. Any
                 // other exception still runs the finally block (local save and reschedule) and
@@ -773,9 +786,9 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Scheduler
                 {
                     logger.Info("Creating new task with the next information: ");
                     newTask = new NFiboTask();
-                    // The Millisecond component of the current time is in the range 0 to 999.
+                    // One more than the highest id in the task list, so no two tasks share an id.
                     // RemoveLocalFiboContent compares tasks by this value.
-                    newTask.TaskId = DateTime.Now.Millisecond;
+                    newTask.TaskId = this.taskManager.TaskList.Count == 0 ? 1 : this.taskManager.TaskList.Max(t => t.TaskId) + 1;
                     logger.Info("--TaskId: " + newTask.TaskId.ToString(CultureInfo.InvariantCulture));
                     newTask.Device = deviceId;
                     logger.Info("--Device: " + newTask.Device);

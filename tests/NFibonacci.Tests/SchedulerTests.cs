@@ -1,9 +1,11 @@
 namespace NFibonacci.Tests
 {
     using System;
+    using System.Collections.Generic;
     using System.IO;
     using System.Linq;
     using System.Threading;
+    using System.Timers;
     using Com.Hp.Evraria.Briberix.Pu.Nfib.Scheduler;
     using Xunit;
 
@@ -69,11 +71,80 @@ namespace NFibonacci.Tests
             }
         }
 
+        [Fact]
+        public void TasksOfAnUnregisteredDeviceWaitAndTaskIdsAreUnique()
+        {
+            using (Sandbox box = new Sandbox())
+            using (FiboServer.FiboServer server = box.StartServer())
+            {
+                box.DebugMode();
+                Sandbox.SetSetting<NFiboSchedulerConfigurator>("Looping", "200");
+                File.WriteAllText(Path.Combine(box.ServerData, "profiles", "PN1.json"), File.ReadAllText(Path.Combine(box.ServerData, "profiles", "default.json")).Replace("\"http://localhost:8731/upload\"", "\"http://localhost:8731/upload\", \"http://localhost:8731/upload2\""));
+                TestDevice gone = new TestDevice("SN1");
+                using (NFiboScheduler scheduler = new NFiboScheduler(Sandbox.App))
+                {
+                    scheduler.Register(gone, DateTime.Now);
+                    scheduler.Register(new TestDevice("SN2"), DateTime.Now);
+                    scheduler.Unregister(gone);
+                    scheduler.ForceDispatch = true;
+                    scheduler.Start();
+                    Sandbox.WaitFor(() => !scheduler.ForceDispatch);
+                    scheduler.Stop();
+                }
+
+                Assert.Equal(new[] { "<usage>SN2 1</usage>", "<usage>SN2 2</usage>" }, box.Uploads().Select(u => u.Key));
+                Assert.Equal(4, SavedTasks().Select(t => t.TaskId).Distinct().Count());
+            }
+        }
+
+        [Fact]
+        public void TimerStartedAgainAfterAStopRunsItsHandlerOncePerTick()
+        {
+            using (Sandbox box = new Sandbox())
+            using (TimerScheduler scheduler = new TimerScheduler())
+            {
+                scheduler.StartAndStop();
+                scheduler.StartAndStop();
+                Assert.Equal(scheduler.Ticks.Count, scheduler.Ticks.Distinct().Count());
+            }
+        }
+
         private static NFiboTask[] SavedTasks()
         {
             NFiboTaskManager manager = new NFiboTaskManager(Sandbox.App);
             manager.LoadFromDisk();
             return manager.TaskList.ToArray();
+        }
+
+        /// <summary>
+        /// Runs the scheduler's timer with a handler that records each tick's event.
+        /// </summary>
+        private class TimerScheduler : NFiboScheduler
+        {
+            public TimerScheduler()
+                : base(Sandbox.App)
+            {
+                this.Ticks = new List<ElapsedEventArgs>();
+            }
+
+            public List<ElapsedEventArgs> Ticks { get; private set; }
+
+            public void StartAndStop()
+            {
+                int before = this.Ticks.Count;
+                this.StartTimer(20, this.Record);
+                Sandbox.WaitFor(() => this.Ticks.Count >= before + 3);
+                this.StopTimer();
+                Thread.Sleep(100);
+            }
+
+            private void Record(object sender, ElapsedEventArgs e)
+            {
+                lock (this.Ticks)
+                {
+                    this.Ticks.Add(e);
+                }
+            }
         }
     }
 }
