@@ -118,11 +118,11 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Sender
             // buffer.
             if (data != null && data.Length > 0)
             {
-                // The payload is sent as a form field, so "abc" becomes "XML_String=abc" before
-                // encoding.
-                data = "XML_String=" + data.ToString();
-                // ASCII encoding turns every non-ASCII character into a question mark, so the
-                // bytes can differ from the original text.
+                // The payload is sent as a URL-encoded form field, so "a&b" becomes
+                // "XML_String=a%26b" before encoding.
+                data = "XML_String=" + WebUtility.UrlEncode(data);
+                // The encoded field is plain ASCII: other characters are percent escapes of their
+                // UTF-8 bytes.
                 buffer = Encoding.ASCII.GetBytes(data);
 
                 // Fibonacci log information request

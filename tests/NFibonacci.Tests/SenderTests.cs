@@ -3,6 +3,7 @@ namespace NFibonacci.Tests
     using System;
     using System.IO;
     using System.Linq;
+    using System.Net;
     using Com.Hp.Evraria.Briberix.Pu.Nfib.Sender;
     using Xunit;
 
@@ -20,10 +21,13 @@ namespace NFibonacci.Tests
                 Sandbox.SetSetting<NFiboSenderConfigurator>("Accept", "text/xml");
                 NFiboSender sender = new NFiboSender(Sandbox.App);
 
-                Assert.True(sender.Send(NFiboSender.MakeFiboPacket("<usage/>"), new Uri(Sandbox.ServerAddress + "plain")));
+                string packet = "<usage name=\"a&amp;b\">\u00fc+1%</usage>";
+                Assert.True(sender.Send(NFiboSender.MakeFiboPacket(packet), new Uri(Sandbox.ServerAddress + "plain")));
 
                 var upload = box.Uploads().Single();
-                Assert.Equal("XML_String=<usage/>", upload.Key);
+                Assert.StartsWith("XML_String=", upload.Key);
+                Assert.DoesNotContain("&", upload.Key);
+                Assert.Equal(packet, WebUtility.UrlDecode(upload.Key.Substring("XML_String=".Length)));
                 Assert.Equal("POST /plain HTTP/1.0", upload.Value[0]);
                 foreach (string header in new[] { "Accept: text/xml", "Content-Type: application/x-www-form-urlencoded", "Accept-Language: en-us", "OS_type: windows", "business_type: none", "PrinterUtilityUUID: " + box.Uuid })
                 {
@@ -47,7 +51,7 @@ namespace NFibonacci.Tests
                 string written = Directory.GetFiles(Environment.CurrentDirectory, "*.xml").Except(before).Single();
                 string content = File.ReadAllText(written);
                 File.Delete(written);
-                Assert.Equal("XML_String=<usage/>", content);
+                Assert.Equal("XML_String=%3Cusage%2F%3E", content);
                 Assert.Empty(box.Uploads());
                 Assert.Throws<ArgumentNullException>(() => NFiboSender.MakeFiboPacket(string.Empty));
             }
