@@ -83,14 +83,13 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Configurator
         {
             get
             {
-                // Yields 0 when the second part is not a number.
+                // Yields 0 when the second part is missing or not a number.
                 int minor = 0;
                 string[] values = ValueVersion.Split(delimiterChars);
                 try
                 {
-                    // A version with no dot, such as "2", leaves values with one element and
-                    // throws IndexOutOfRangeException, which is not caught.
-                    minor = Convert.ToInt32(values[1], CultureInfo.InvariantCulture);
+                    // A version with no dot, such as "2", has no second part and yields 0.
+                    minor = values.Length > 1 ? Convert.ToInt32(values[1], CultureInfo.InvariantCulture) : 0;
                 }
                 catch (FormatException)
                 {

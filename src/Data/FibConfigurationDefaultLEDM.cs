@@ -19,9 +19,9 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Data
         {
             // Sets the defaults used when no stored configuration is available.
             FibCoreVersion = "1.2";
-            // The "u" format gives a sortable "yyyy-MM-dd HH:mm:ssZ" string, but the value is
-            // taken from local time, not converted to UTC.
-            ServerTimestamp = DateTime.Now.ToString("u", CultureInfo.InvariantCulture);
+            // The "u" format gives a sortable "yyyy-MM-dd HH:mm:ssZ" string, so the value is
+            // taken in UTC.
+            ServerTimestamp = DateTime.UtcNow.ToString("u", CultureInfo.InvariantCulture);
 
             // The source URLs pass through the HttpSources setter, so they are stored as paths
             // such as "/DevMgmt/ProductUsageDyn.xml". The destination must satisfy the domain

@@ -17,7 +17,7 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Data
             // Same sending limits as the XDM defaults; it differs in the sources and in the
             // elements removed in PII mode.
             FibCoreVersion = "1.2";
-            ServerTimestamp = DateTime.Now.ToString("u", CultureInfo.InvariantCulture);
+            ServerTimestamp = DateTime.UtcNow.ToString("u", CultureInfo.InvariantCulture);
             DataSenders = new List<DataSenderConf>()
             {
                 new DataSenderConf()  

@@ -17,7 +17,7 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Data
             // Production XDM defaults; the source URL is single and the destination is the XDM
             // collector.
             FibCoreVersion = "1.2";
-            ServerTimestamp = DateTime.Now.ToString("u", CultureInfo.InvariantCulture);
+            ServerTimestamp = DateTime.UtcNow.ToString("u", CultureInfo.InvariantCulture);
             DataSenders = new List<DataSenderConf>()
             {
                 new DataSenderConf()

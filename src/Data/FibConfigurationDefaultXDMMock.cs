@@ -17,7 +17,7 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Data
             // The Mock version differs from FibConfigurationDefaultXDM only in its doubled source
             // URL and its LEDM destination.
             FibCoreVersion = "1.2";
-            ServerTimestamp = DateTime.Now.ToString("u", CultureInfo.InvariantCulture);
+            ServerTimestamp = DateTime.UtcNow.ToString("u", CultureInfo.InvariantCulture);
             DataSenders = new List<DataSenderConf>()
             {
                 new DataSenderConf()

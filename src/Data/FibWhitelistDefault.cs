@@ -13,11 +13,10 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Data
         /// </summary>
         public FibWhitelistDefault()
         {
-            // The date is the local time at construction, not a time from any server.
+            // The date is the time at construction, not a time from any server.
             FibCoreVersion = "1.2";
-            DateTime date1 = DateTime.Now;
-            // The "u" format always ends in 'Z' even though DateTime.Now is local time, so the
-            // stamp is off by the local offset.
+            DateTime date1 = DateTime.UtcNow;
+            // The "u" format ends in 'Z', so the stamp is taken in UTC.
             ServerTimestamp = date1.ToString("u", CultureInfo.InvariantCulture);
             // Entries ending in '*' appear to be prefix patterns; "HP Designjet T120" has no '*'
             // and so would match only that exact name.
