@@ -334,8 +334,12 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Scheduler
                 // save.
                 this.StopTimer();
                 // The saved tasks are restored by LoadFromDisk when the next scheduler instance is
-                // initialised.
-                this.taskManager.SaveToDisk();
+                // initialised. A tick still running is waited for, so that the save does not read
+                // the task list while the tick changes it.
+                lock (dispatchSync)
+                {
+                    this.taskManager.SaveToDisk();
+                }
                 this.isStarted = false;
 
                 logger.Info("NFibonacci scheduler was stopping.");
