@@ -1,13 +1,7 @@
 namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Configurator
 {
     using System.Collections.Generic;
-    using System.Collections.Generic;
-    using System.Collections.Generic;
-    using System.Collections.Generic;
     using System.Collections.ObjectModel;
-    using System.Linq;
-    using System.Linq;
-    using System.Linq;
     using System.Linq;
     using System.Xml.Serialization;
 
