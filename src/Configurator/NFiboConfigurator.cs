@@ -686,12 +686,12 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Configurator
 
             // The prefix only labels log lines, so the whitelist and configuration requests can be
             // told apart.
-            string version = configRequest == ConfigRequest.Whitelist ? "WHITE_LIST: " : "CONFIG_FILE: ";
-            logger.Info(version + "NFiboConfigurator:ExecuteRequestConfigurationFile() - Reading configuration ");
+            string logPrefix = configRequest == ConfigRequest.Whitelist ? "WHITE_LIST: " : "CONFIG_FILE: ";
+            logger.Info(logPrefix + "NFiboConfigurator:ExecuteRequestConfigurationFile() - Reading configuration ");
             try
             {
-                logger.Info(version + "NFiboConfigurator:ExecuteRequestConfigurationFile() - CIP config file: " + ConfigurationServiceClientFileName);
-                logger.Info(version + "NFiboConfigurator:ExecuteRequestConfigurationFile() - Address name: " + AddressName);
+                logger.Info(logPrefix + "NFiboConfigurator:ExecuteRequestConfigurationFile() - CIP config file: " + ConfigurationServiceClientFileName);
+                logger.Info(logPrefix + "NFiboConfigurator:ExecuteRequestConfigurationFile() - Address name: " + AddressName);
                 configurationService = new FibonacciServiceClient(ConfigurationServiceClientFileName, AddressName);
                 configurationClientChannel = configurationService.CreateChannel();
 
@@ -704,7 +704,7 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Configurator
                     WebOperationContext.Current.OutgoingRequest.Accept = "application/json";
                     if (configRequest == ConfigRequest.Configuration)
                     {
-                        logger.Info(version + "Product Number: [" + this.ProductNumber + "] FWVersion: [" + this.FWVersion + "] Serial Number: [" + this.SerialNumber + "]");
+                        logger.Info(logPrefix + "Product Number: [" + this.ProductNumber + "] FWVersion: [" + this.FWVersion + "] Serial Number: [" + this.SerialNumber + "]");
                         // The answer replaces the settings only on a 200 status below; an empty
                         // answer (null) throws here and counts as a failed request.
                         configuration = configurationClientChannel.GetConfigurationProfile(FiboConfigurationFileVersion, this.ProductNumber, this.FWVersion, this.SerialNumber);
@@ -743,24 +743,24 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Configurator
                                 }
                             }
 
-                            logger.Info(version + "Success reading from the server.");
-                            logger.Info(version + @"HTTP status 200: The request succeeded.");
+                            logger.Info(logPrefix + "Success reading from the server.");
+                            logger.Info(logPrefix + @"HTTP status 200: The request succeeded.");
 
                             break;
                         case HttpStatusCode.MethodNotAllowed:
                             result = HPFiboError.CommunicationError;
-                            logger.Warn(version + "Error reading from the server.");
-                            logger.Warn(version + @"HTTP status 405: Client issues a request using a method (HTTP verb) other than GET.");
+                            logger.Warn(logPrefix + "Error reading from the server.");
+                            logger.Warn(logPrefix + @"HTTP status 405: Client issues a request using a method (HTTP verb) other than GET.");
                             break;
                         case HttpStatusCode.InternalServerError:
                             result = HPFiboError.CommunicationError;
-                            logger.Warn(version + "Error reading from the server.");
-                            logger.Warn(version + @"HTTP status 500: A generic error has occurred on the server.");
+                            logger.Warn(logPrefix + "Error reading from the server.");
+                            logger.Warn(logPrefix + @"HTTP status 500: A generic error has occurred on the server.");
                             break;
                         default:
                             result = HPFiboError.CommunicationError;
-                            logger.Warn(version + "Error reading from the server.");
-                            logger.Warn(version + @"Other HTTP status: general server errors.");
+                            logger.Warn(logPrefix + "Error reading from the server.");
+                            logger.Warn(logPrefix + @"Other HTTP status: general server errors.");
                             break;
                     }
                 }
@@ -768,43 +768,43 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Configurator
             catch (ProtocolException e)
             {
                 result = HPFiboError.ServerError;
-                logger.Warn(version + "Error reading from the server.");
+                logger.Warn(logPrefix + "Error reading from the server.");
                 logger.Warn("Error in sending GET - " + e.Message);
             }
             catch (SerializationException e)
             {
                 result = HPFiboError.InvalidOperation;
-                logger.Warn(version + "Error reading from the server.");
+                logger.Warn(logPrefix + "Error reading from the server.");
                 logger.Warn("NFiboConfigurator:ExecuteRequestConfigurationFile() - " + e.Message);
             }
             catch (ArgumentException e)
             {
                 result = HPFiboError.InvalidOperation;
-                logger.Warn(version + "Error reading from the server.");
+                logger.Warn(logPrefix + "Error reading from the server.");
                 logger.Warn("NFiboConfigurator:ExecuteRequestConfigurationFile() - " + e.Message);
             }
             catch (InvalidOperationException e)
             {
                 result = HPFiboError.InvalidOperation;
-                logger.Warn(version + "Error reading from the server.");
+                logger.Warn(logPrefix + "Error reading from the server.");
                 logger.Warn("NFiboConfigurator:ExecuteRequestConfigurationFile() - " + e.Message);
             }
             catch (CommunicationException e)
             {
                 result = HPFiboError.CommunicationError;
-                logger.Warn(version + "Error reading from the server.");
+                logger.Warn(logPrefix + "Error reading from the server.");
                 logger.Warn("NFiboConfigurator:ExecuteRequestConfigurationFile() - " + e.Message);
             }
             catch (TimeoutException e)
             {
                 result = HPFiboError.CommunicationError;
-                logger.Warn(version + "Error reading from the server.");
+                logger.Warn(logPrefix + "Error reading from the server.");
                 logger.Warn("NFiboConfigurator:ExecuteRequestConfigurationFile() - " + e.Message);
             }
             catch (Exception e)
             {
                 result = HPFiboError.ServerError;
-                logger.Warn(version + "Error reading from the server.");
+                logger.Warn(logPrefix + "Error reading from the server.");
                 logger.Warn("Error in sending GET - " + e.Message);
             }
             finally
@@ -872,7 +872,7 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Configurator
                 else
                 {
                     // The built-in list replaces WhitelistSettings and is not written to disk.
-                    this.DataWhitelist();
+                    this.LoadDefaultWhitelist();
                     whiteList = this.WhitelistSettings.DataWhitelist;
                     logger.Info("WHITE_LIST: Success reading Hardcoded whitelist.");
                 }
@@ -1294,7 +1294,7 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Configurator
         /// <summary>
         /// Loads hard-coded whitelist URIs.
         /// </summary> 
-        private void DataWhitelist()
+        private void LoadDefaultWhitelist()
         {
             this.WhitelistSettings = new FibWhitelistDefault();
         }

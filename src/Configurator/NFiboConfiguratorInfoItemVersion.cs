@@ -51,7 +51,7 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Configurator
         } 
 
         /// <summary>
-        /// Gets the dot pluscero version converted in an integer
+        /// Gets the major version converted in an integer
         /// </summary>
         public int MajorVersion
         {
@@ -77,7 +77,7 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Configurator
         }
 
         /// <summary>
-        /// Gets the dot min version converted in an integer
+        /// Gets the minor version converted in an integer
         /// </summary>
         public int MinorVersion
         {

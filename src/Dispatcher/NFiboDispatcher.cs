@@ -22,7 +22,7 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Dispatcher
         private static ILog logger = NFiboLogger.Log4NetLogger;
 
         /// <summary>
-        /// Sender level of a dispatcher for on level.
+        /// Sender that uploads the content of a dispatched task.
         /// </summary>
         private NFiboSender sender;
 
@@ -96,8 +96,8 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Dispatcher
             else
             {
                 // When both are null, the device is the one reported.
-                string ex = (device == null) ? "device" : "task";
-                throw new ArgumentNullException(ex);
+                string paramName = (device == null) ? "device" : "task";
+                throw new ArgumentNullException(paramName);
             }
         }
     }

@@ -310,9 +310,9 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Scheduler
             {
                 logger.Info("Starting NFibonacci scheduler.");
 
-                int seconds = this.configurator.GetNumericConfigValue("Looping");
+                int looping = this.configurator.GetNumericConfigValue("Looping");
 
-                this.StartTimer(seconds, this.SchedulerOnFire);  
+                this.StartTimer(looping, this.SchedulerOnFire);  
                 // isStarted is set only after the timer starts, so an exception from StartTimer
                 // leaves the scheduler not started.
                 this.isStarted = true;
@@ -507,7 +507,7 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Scheduler
         /// <summary>
         /// Start the internal scheduler.
         /// </summary>
-        /// <param name="lapse">The time in seconds for the timer to detect that is time to send a task.</param>
+        /// <param name="lapse">The time in milliseconds for the timer to detect that is time to send a task.</param>
         /// <param name="eventHandler">A Delegate method which implements some logic when the timer pass trought a lapse.</param>
         protected void StartTimer(int lapse, ElapsedEventHandler eventHandler)
         {

@@ -127,7 +127,7 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Scheduler
             CleanExpiredTasks();
             // Every loaded task starts unregistered; MergeDevicesRegistered later marks those
             // whose device is still present.
-            MismanagementAllTasks();
+            UnregisterAllTasks();
         }
 
         /// <summary>
@@ -281,7 +281,7 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Scheduler
         /// <summary>
         /// All tasks are unregistered. Called at the beginning of execution.
         /// </summary>
-        protected void MismanagementAllTasks()
+        protected void UnregisterAllTasks()
         {
             foreach (NFiboTask task in taskList)
             {

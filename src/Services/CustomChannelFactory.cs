@@ -30,19 +30,19 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Services
         /// <summary>
         /// Endpoint address that replaces the file's one when it is not empty.
         /// </summary>
-        private string addressName;
+        private string address;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="CustomChannelFactory{T}" /> class.
         /// </summary>
         /// <param name="configurationPath">Client configuration file, relative to the application's base directory unless rooted.</param>
         /// <param name="name">Name of the client endpoint in that file.</param>
-        /// <param name="addressName">Endpoint address; when empty the file's address is used.</param>
-        public CustomChannelFactory(string configurationPath, string name, string addressName)
+        /// <param name="address">Endpoint address; when empty the file's address is used.</param>
+        public CustomChannelFactory(string configurationPath, string name, string address)
             : base(typeof(T))
         {
             this.configurationPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, configurationPath);
-            this.addressName = addressName;
+            this.address = address;
             this.InitializeEndpoint(name, null);
         }
 
@@ -66,7 +66,7 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Services
             }
 
             this.Endpoint.Binding = binding;
-            this.Endpoint.Address = new EndpointAddress(string.IsNullOrEmpty(this.addressName) ? endpointElement.Address : new Uri(this.addressName));
+            this.Endpoint.Address = new EndpointAddress(string.IsNullOrEmpty(this.address) ? endpointElement.Address : new Uri(this.address));
 
             if (!string.IsNullOrEmpty(endpointElement.BehaviorConfiguration))
             {

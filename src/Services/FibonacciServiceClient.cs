@@ -7,9 +7,9 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Services
     public class FibonacciServiceClient : IDisposable 
     {
         CustomChannelFactory<IFiboService> factory;
-        public FibonacciServiceClient(string configurationPath, string name, string addressName) 
+        public FibonacciServiceClient(string configurationPath, string name, string address) 
         {
-            factory = new CustomChannelFactory<IFiboService>(configurationPath, name, addressName);
+            factory = new CustomChannelFactory<IFiboService>(configurationPath, name, address);
         }
 
         public FibonacciServiceClient(string configurationPath, string name) : this(configurationPath, name, String.Empty)

@@ -109,14 +109,14 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Utils
                 // inputs of the same length can hash identically.
                 ASCIIEncoding encoder = new ASCIIEncoding();
                 byte[] combined = null;
-                StringBuilder buidler = new StringBuilder();
+                StringBuilder builder = new StringBuilder();
                 combined = shaM.ComputeHash(encoder.GetBytes(value));
                 for (int cont = 0; cont < combined.Length; cont++)
                 {
-                    buidler.AppendFormat("{0:x2}", combined[cont]);
+                    builder.AppendFormat("{0:x2}", combined[cont]);
                 }
 
-                return buidler.ToString();
+                return builder.ToString();
             }
         }
     }
