@@ -1239,7 +1239,6 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Configurator
             if (result != HPFiboError.Success)
             {
                 // Try to load a cache Config.
-                result = HPFiboError.Unknown;
                 // The cache path is rebuilt from the serial number, so an empty SerialNumber gives
                 // an empty path and the cache read fails, falling through to the local file step.
                 // It is read from the folder that ExecuteRequestConfigurationFile writes it to.
@@ -1252,7 +1251,6 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Configurator
                 {
                     // Config Server and Cache load Fails. Then setting Default Local File.
                     logger.Info("CONFIG_FILE: Error reading caching Server config file.");
-                    result = HPFiboError.Unknown;
                     // The result of the local file step is not returned to any caller; when it
                     // fails, the built-in defaults loaded at the start stay in place.
                     result = this.LoadJsonLocalFileConfiguration(name, configType);

@@ -67,9 +67,7 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Configurator
         {
             // Whatever item or collection is asked for, the same one-entry dictionary is returned,
             // a fresh instance each call so callers may change it.
-            Dictionary<string, string> res = null;
-
-            res = new Dictionary<string, string>();
+            Dictionary<string, string> res = new Dictionary<string, string>();
             res.Add("UnitTest_DefaultValue", "100");
 
             return res;

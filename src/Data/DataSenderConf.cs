@@ -1,7 +1,6 @@
 namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Data
 {
     using System.Collections.Generic;
-    using Com.Hp.Evraria.Briberix.Pu.Nfib.Data;
     using Com.Hp.Evraria.Briberix.Pu.Nfib.Utils;
     using System.Runtime.Serialization;
     using System.Diagnostics.CodeAnalysis;

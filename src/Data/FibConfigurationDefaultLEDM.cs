@@ -15,7 +15,6 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Data
         /// Initializes a new instance of the <see cref="FibConfigurationDefaultLEDM"/> class.
         /// </summary>
         public FibConfigurationDefaultLEDM()
-            : base()
         {
             // Sets the defaults used when no stored configuration is available.
             FibCoreVersion = "1.2";

@@ -15,9 +15,8 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Data
         {
             // The date is the time at construction, not a time from any server.
             FibCoreVersion = "1.2";
-            DateTime date1 = DateTime.UtcNow;
             // The "u" format ends in 'Z', so the stamp is taken in UTC.
-            ServerTimestamp = date1.ToString("u", CultureInfo.InvariantCulture);
+            ServerTimestamp = DateTime.UtcNow.ToString("u", CultureInfo.InvariantCulture);
             // Entries ending in '*' appear to be prefix patterns; "HP Designjet T120" has no '*'
             // and so would match only that exact name.
             DataWhitelist = new string[] 

@@ -21,8 +21,7 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Logger
             {
                 // Every call asks LogManager for the logger by name; log4net returns the same
                 // named logger each time.
-                ILog rst = LogManager.GetLogger(LoggerName);
-                return rst;
+                return LogManager.GetLogger(LoggerName);
             }
         }
     }

@@ -13,7 +13,6 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.PrinterUtilityUUID
         private Dictionary<string, string> defaultPrinterUtilityUUIDConfig;
 
         public NFiboUUIDConfigurator()
-            : base()
         {
             this.Module = FiboModule.UUID;
             this.defaultPrinterUtilityUUIDConfig = NFiboUUIDConfigurator.GetDefaultPrinterUtilityUUIDConfig();
@@ -22,9 +21,7 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.PrinterUtilityUUID
         {
             // An unknown item throws KeyNotFoundException; only "PrinterUtilityUUID" exists by
             // default.
-            string result = this.defaultPrinterUtilityUUIDConfig[item];
-
-            return result;
+            return this.defaultPrinterUtilityUUIDConfig[item];
         }
 
         protected override void SetDefaultConfigValue(string item, string value)

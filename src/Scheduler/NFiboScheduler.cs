@@ -811,7 +811,6 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Scheduler
                     }
                     else
                     {   
-                        //// Format MaxHours = "168"
                          if (this.FiboConfiguratorInfoItemFile.JsonConfigurationSettings.NextSending.MaxHours == null)
                          {
                              // The default of 168 hours becomes 10080 minutes.
@@ -819,10 +818,8 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Scheduler
                          }
                          else
 			            {
-                            // MaxHours is a string of hours, for example "168", which becomes
-                            // 10080 minutes. A non-numeric value makes Convert throw
-                            // FormatException.
-                            newTask.Lapse = Convert.ToInt32(this.FiboConfiguratorInfoItemFile.JsonConfigurationSettings.NextSending.MaxHours, CultureInfo.InvariantCulture) * 60;
+                            // MaxHours is in hours, for example 168, which becomes 10080 minutes.
+                            newTask.Lapse = this.FiboConfiguratorInfoItemFile.JsonConfigurationSettings.NextSending.MaxHours.Value * 60;
                         }
 			        }
 

@@ -23,7 +23,6 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Scheduler
         /// base class asks for.
         /// </summary>
         public NFiboSchedulerConfigurator()
-            : base()
         {
             Module = FiboModule.Scheduler;
             defaultConfig = GetDefaultConfig();
@@ -39,8 +38,7 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Scheduler
         {
             // Throws KeyNotFoundException for any item other than those in GetDefaultConfig, so
             // only "Looping" has a default.
-            string value = defaultConfig[item];
-            return value;
+            return defaultConfig[item];
         }
 
         protected override void SetDefaultConfigValue(string item, string value)

@@ -102,8 +102,7 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Scheduler
             {
                 // Strictly later than FireDate: a task whose FireDate equals the current instant
                 // is not yet due.
-                Boolean trigger = (DateTime.Now > FireDate);
-                return trigger;
+                return DateTime.Now > FireDate;
             }
         }
         /// <summary>

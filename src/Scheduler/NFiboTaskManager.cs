@@ -145,7 +145,6 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Scheduler
                 // indexer throws.
                 Int32 index = taskList.IndexOf(task);
                 taskList[index].IsDirty = true;
-                return;
             }
             else
             {
@@ -224,8 +223,7 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Scheduler
                 // any other type in the file raises SerializationException and an empty list is
                 // used.
                 binaryFormatter.Binder = new TaskTypeBinder();
-                NFiboTaskManager temp = (NFiboTaskManager)binaryFormatter.Deserialize(fileStream);
-                tasksList = temp.TaskList;
+                tasksList = ((NFiboTaskManager)binaryFormatter.Deserialize(fileStream)).TaskList;
                 fileStream.Close();
                 fileStream = null;
             }

@@ -126,8 +126,7 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Sender
                 buffer = Encoding.ASCII.GetBytes(data);
 
                 // Fibonacci log information request
-                string strInfo = "Fibo packet created: \n" + data;
-                logger.Info(strInfo);
+                logger.Info("Fibo packet created: \n" + data);
             }
             else
             {
@@ -440,9 +439,7 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Sender
         /// <returns>A Version object with de dll version</returns>
         protected static Version CurrentVersion()
         {
-            Assembly assembly = Assembly.GetExecutingAssembly();
-            Version ver = assembly.GetName().Version;
-            return ver;
+            return Assembly.GetExecutingAssembly().GetName().Version;
         }
 
         /// <summary>

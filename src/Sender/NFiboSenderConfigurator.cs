@@ -42,8 +42,7 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Sender
         protected override string GetDefaultConfigValue(string item)
         {
             // The indexer throws KeyNotFoundException for an item with no default.
-            string value = defaultConfig[item];
-            return value;
+            return defaultConfig[item];
         }
 
         /// <summary>

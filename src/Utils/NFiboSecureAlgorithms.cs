@@ -108,9 +108,8 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Utils
                 // ASCII encoding turns every non-ASCII character into '?', so different non-ASCII
                 // inputs of the same length can hash identically.
                 ASCIIEncoding encoder = new ASCIIEncoding();
-                byte[] combined = null;
                 StringBuilder builder = new StringBuilder();
-                combined = shaM.ComputeHash(encoder.GetBytes(value));
+                byte[] combined = shaM.ComputeHash(encoder.GetBytes(value));
                 for (int cont = 0; cont < combined.Length; cont++)
                 {
                     builder.AppendFormat("{0:x2}", combined[cont]);
