@@ -18,6 +18,7 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Configurator
     using Com.Hp.Evraria.Briberix.Pu.Nfib.Interfaces;
     using Com.Hp.Evraria.Briberix.Pu.Nfib.Logger;
     using Com.Hp.Evraria.Briberix.Pu.Nfib.Services;
+    using Com.Hp.Evraria.Briberix.Pu.Nfib.Utils;
     using log4net;
 
     /// <summary>
@@ -346,7 +347,7 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Configurator
             string fileName = string.Empty;
             // Example: name "App" gives %APPDATA%\HP\App\cipFiles\, and that folder is created if
             // missing.
-            string rootDataPath = MakeConfigPath(name, @"cipFiles\");
+            string rootDataPath = MakeConfigPath(name, Constants.CipFilesFolder);
 
             if (objectType == typeof(FibWhitelist))
             {
@@ -729,7 +730,7 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Configurator
                                 // Whitelists are cached under a fixed application name, without a
                                 // serial number.
                                 this.WhitelistSettings = whitelist;
-                                this.WriteConfiguration("HP DesignJet Utility", objectType, string.Empty, FiboFormatFile.Json);
+                                this.WriteConfiguration(Constants.ApplicationName, objectType, string.Empty, FiboFormatFile.Json);
                             }
 
                             if (objectType == typeof(FibConfiguration))
@@ -739,7 +740,7 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Configurator
                                 this.JsonConfigurationSettings = configuration;
                                 if (!string.IsNullOrEmpty(this.SerialNumber))
                                 {
-                                    this.WriteConfiguration("HP DesignJet Utility", objectType, this.SerialNumber, FiboFormatFile.Json);
+                                    this.WriteConfiguration(Constants.ApplicationName, objectType, this.SerialNumber, FiboFormatFile.Json);
                                 }
                             }
 
@@ -862,7 +863,7 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Configurator
             else
             {
                 // If Server fails success then hold on the urls file stored.
-                result = this.LoadJsonLocalFileWhitelist("HP DesignJet Utility");
+                result = this.LoadJsonLocalFileWhitelist(Constants.ApplicationName);
                 if (result == HPFiboError.Success)
                 {
                     // If Server request fails, returns the White List file get from the Server stored.
@@ -1242,7 +1243,7 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Configurator
                 // The cache path is rebuilt from the serial number, so an empty SerialNumber gives
                 // an empty path and the cache read fails, falling through to the local file step.
                 // It is read from the folder that ExecuteRequestConfigurationFile writes it to.
-                this.FilePath = ConfigurationCipFilesPath("HP DesignJet Utility", typeof(FibConfiguration), this.SerialNumber);
+                this.FilePath = ConfigurationCipFilesPath(Constants.ApplicationName, typeof(FibConfiguration), this.SerialNumber);
 
                 // Check if Json Config Cache configuration is able to deserialize the object.                    
                 this.IsJsonLoaded = this.OpenJsonFile(typeof(FibConfiguration), this.FilePath);

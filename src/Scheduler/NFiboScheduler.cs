@@ -420,7 +420,7 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Scheduler
                                                                                       device.SerialNumber, 
                                                                                       device.FWVersion); 
 
-                this.FiboConfiguratorInfoItemFile.LoadConfiguration("HP DesignJet Utility", FiboFormatFile.Json, device.ConfigurationProfileType); 
+                this.FiboConfiguratorInfoItemFile.LoadConfiguration(Constants.ApplicationName, FiboFormatFile.Json, device.ConfigurationProfileType); 
             } 
         }
         /// <summary>

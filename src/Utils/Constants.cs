@@ -6,9 +6,13 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Utils
     public static class Constants
     {
         /// <summary>
-        /// Used as the application name in the user interface and is not passed to the sender.
+        /// Application name under which the server caches and the debug folder are kept in AppData.
         /// </summary>
         public const string ApplicationName = "HP DesignJet Utility";
+
+        /// <summary>
+        /// Folder of the server caches inside the application's data folder.
+        /// </summary>
         public const string CipFilesFolder = "cipFiles\\";
     }
 }

@@ -30,7 +30,7 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Utils
         /// <summary>
         /// Store the subdirectory inside of CompanyName into the AppData.
         /// </summary>
-        private static string applicationName = "HP DesignJet Utility";
+        private static string applicationName = Constants.ApplicationName;
 
         /// <summary>
         /// Gets a value indicating whether gets the debugging mode of file system
