@@ -11,7 +11,7 @@ namespace NFibonacci.Tests
     using Xunit;
 
     /// <summary>
-    /// J4: module settings in ncipcfg.xml.
+    /// Module settings in ncipcfg.xml.
     /// </summary>
     public class ConfiguratorTests
     {

@@ -10,7 +10,7 @@ namespace NFibonacci.Tests
     using Xunit;
 
     /// <summary>
-    /// J1: scheduled collection and upload, through the real scheduler and the stand-in server.
+    /// Scheduled collection and upload, through the real scheduler and the stand-in server.
     /// </summary>
     public class SchedulerTests
     {

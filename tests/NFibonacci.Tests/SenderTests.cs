@@ -8,7 +8,7 @@ namespace NFibonacci.Tests
     using Xunit;
 
     /// <summary>
-    /// J6: plain HTTP send with the request configured in ncipcfg.xml.
+    /// Plain HTTP send with the request configured in ncipcfg.xml.
     /// </summary>
     public class SenderTests
     {

@@ -15,7 +15,7 @@ namespace NFibonacci.Tests
     using Xunit;
 
     /// <summary>
-    /// J2 configuration profile, J3 whitelist and J5 WCF upload, against the stand-in server.
+    /// Configuration profile, whitelist and WCF upload, against the stand-in server.
     /// </summary>
     public class ServerJobTests
     {

@@ -9,7 +9,7 @@ namespace NFibonacci.Tests
     using Xunit;
 
     /// <summary>
-    /// J7: task persistence.
+    /// Task persistence.
     /// </summary>
     public class TaskManagerTests
     {

@@ -14,7 +14,7 @@ namespace NFibonacci.Tests
     using Xunit;
 
     /// <summary>
-    /// J8 utilities, and the validation rules the profile rests on.
+    /// Utilities, and the validation rules the profile rests on.
     /// </summary>
     public class UtilityTests
     {
