@@ -86,8 +86,8 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Scheduler
             // an empty configuration.
             if (config == null)
             {
-                string itemAlias = "item=" + item + " collection=" + collection;
-                throw new System.Configuration.SettingsPropertyNotFoundException(itemAlias);
+                string message = "item=" + item + " collection=" + collection;
+                throw new System.Configuration.SettingsPropertyNotFoundException(message);
             }
             return config;
         }

@@ -67,9 +67,8 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Utils
             string appDataDirectory = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
             // The trailing backslash lets callers add a folder name straight on, as GetDebugMode
             // does with "CIP".
-            string fullPath = companyName + "\\" + name + "\\";
-            string configPath = Path.Combine(appDataDirectory, fullPath);
-            return configPath;
+            string relativePath = companyName + "\\" + name + "\\";
+            return Path.Combine(appDataDirectory, relativePath);
         }
 
         /// <summary>

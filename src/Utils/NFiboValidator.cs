@@ -22,8 +22,8 @@ namespace Com.Hp.Evraria.Briberix.Pu.Nfib.Utils
         private static Dictionary<string, RangeNextSending> rangesCollection = new Dictionary<string, RangeNextSending>()
         {
             { "max-hours-until-next-sending", new RangeNextSending(1, 730, 168) },
-            { "max-jobs-until-next-sending", new RangeNextSending(1, 20, (int?) null) },
-            { "max-events-until-next-sending", new RangeNextSending(1, 65536, (int?) null) },
+            { "max-jobs-until-next-sending", new RangeNextSending(1, 20, null) },
+            { "max-events-until-next-sending", new RangeNextSending(1, 65536, null) },
             { "min-minutes-until-next-sending", new RangeNextSending(15, 60, 60) }
         };
 
